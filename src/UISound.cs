@@ -1,0 +1,36 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UISound : MonoBehaviour
+{
+    private AudioSource uiSound_Source;
+    public AudioClip validationSoundClip;
+    public AudioClip alertSoundClip;
+
+    void Awake()
+    {
+        uiSound_Source = GetComponent<AudioSource>();
+    }
+
+    public void PlayValidationSound()
+    { 
+        StartCoroutine(WaitIfSoundIsPlaying());
+        uiSound_Source.clip = validationSoundClip;
+        uiSound_Source.Play();
+    }
+
+    IEnumerator WaitIfSoundIsPlaying()
+    {
+        while (uiSound_Source.isPlaying)
+        {
+            yield return null;
+        }
+    }
+
+    internal void PlayAlertSound()
+    {
+        uiSound_Source.clip = alertSoundClip;
+        uiSound_Source.Play();
+    }
+}
