@@ -57,6 +57,7 @@ public class BirdPower : Power
         camera.m_Orbits[2].m_Height = bottomCameraRigInitialHeight;
 
         Debug.Log(PowerType + " consumed");
+        GetAssociatedSlot().ClearOwner();
         SetAssociatedSlot(null);
         playerController.isUsingPower = false;
         playerController.RemoveFromList(this);

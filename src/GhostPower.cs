@@ -41,6 +41,7 @@ public class GhostPower : Power
         CmdEnableSkinnedMesh(playerController);
 
         Debug.Log(PowerType + "consumed");
+        GetAssociatedSlot().ClearOwner();
         SetAssociatedSlot(null);
         playerController.isUsingPower = false;
         playerController.RemoveFromList(this);

@@ -71,6 +71,7 @@ public class MyPlayerUI : NetworkBehaviour
             Debug.Log(power.gameObject.name + "thrown");
             power.GetAssociatedSlot().SetFillAmount(0);
             power.GetAssociatedSlot().SetLabel("");
+            power.GetAssociatedSlot().ClearOwner();
             power.SetAssociatedSlot(null);
         }
         else
