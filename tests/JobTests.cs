@@ -111,11 +111,13 @@ public class JobTests
     }
 
     [Fact]
-    public void EmptyingLifeScoresAndTheEmptiedPlayerRespawns()
+    public void OnlyTheHitThatEmptiesLifeScoresAndTheEmptiedPlayerRespawns()
     {
         Scene scene = Game.Start();
         PlayerController player = scene.Player(0), opponent = scene.Player(1);
-        scene.Hit(20);
+        scene.Hit(19);
+        Assert.Equal(0, player.score);
+        scene.Hit(1);
         Assert.Equal(1, player.score);
         scene.Do("frames 1");
         Assert.Equal("1", scene.scoreUI.p1_score.text);
@@ -124,6 +126,11 @@ public class JobTests
         Assert.Equal(1, opponent.lifeValueToPass);
         Assert.Equal(1, opponent.overHeadLifeBar.fillAmount);
         Assert.Equal(new Vector3(0, 0, -5).ToString(), opponent.transform.position.ToString());
+        opponent.transform.position = new Vector3(0, 0, 5);
+        scene.Do("seat 0", "frames 1");
+        scene.Hit(1);
+        Assert.Equal(0.95f, opponent.lifeValueToPass, 4);
+        Assert.Equal(1, player.score);
     }
 
     [Fact]

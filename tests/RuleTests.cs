@@ -41,23 +41,6 @@ public class RuleTests
     }
 
     [Fact]
-    public void OnlyTheHitThatEmptiesLifeScores()
-    {
-        Scene scene = Game.Start();
-        PlayerController player = scene.Player(0), opponent = scene.Player(1);
-        scene.Hit(19);
-        Assert.Equal(0, player.score);
-        scene.Hit(1);
-        Assert.Equal(1, player.score);
-        scene.Do("seat 1", "frames 1", "seat 0");
-        opponent.transform.position = new Vector3(0, 0, 5);
-        scene.Do("frames 1");
-        scene.Hit(1);
-        Assert.Equal(0.95f, opponent.lifeValueToPass, 4);
-        Assert.Equal(1, player.score);
-    }
-
-    [Fact]
     public void AtMostThreePowersAreGrabbed()
     {
         Scene scene = Game.Start(join: false);
