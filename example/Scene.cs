@@ -190,7 +190,9 @@ public class Scene
         player.flashLightObject = Child(player.spine.gameObject, "FlashLight", 0, 1.5f, 0.3f);
         player.flashLightObject.AddComponent<MeshRenderer>();
         player.flashLightObject.AddComponent<FlashLight>();
-        Child(player.flashLightObject, "Light", 0, 1.5f, 0.4f).AddComponent<Light>().range = 30;
+        Light light = Child(player.flashLightObject, "Light", 0, 1.5f, 0.4f).AddComponent<Light>();
+        light.intensity = 0;
+        light.range = 30;
         player.POV = Child(go, "POV", 0, 1.6f, 0);
         Child(go, "Body").AddComponent<SkinnedMeshRenderer>();
         GameObject footSteps = Child(go, "FootSteps");
@@ -317,7 +319,7 @@ public class Scene
         foreach (PlayerController p in Players())
             Console.WriteLine($"player {p.connectionToClient.connectionId}: label \"{p.GetComponentInChildren<TMP_Text>().text}\" at {p.transform.position}"
                 + $" life {p.overHeadLifeBar.fillAmount:F2} synced {p.lifeValueToPass:F2} score {p.score}"
-                + $" light {(p.flashLightObject.GetComponent<FlashLight>().isActivated ? "on" : "off")}"
+                + $" light {(p.flashLightObject.transform.GetComponentInChildren<Light>().intensity > 0 ? "on" : "off")}"
                 + $" {(p.skinnedMeshRenderers[0].enabled ? "shown" : "hidden")}");
         MyPlayerUI hud = huds[seat];
         Console.WriteLine($"seat {seat}: life \"{hud.lifeBarText.text}\" run \"{hud.runAbilityBarText.text}\"");

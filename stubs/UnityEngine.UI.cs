@@ -49,13 +49,7 @@ namespace UnityEngine.UI
         public bool interactable = true;
     }
 
-    public class Text : MonoBehaviour
-    {
-        public string text = "";
-    }
+    public class Text : MonoBehaviour { }
 
-    public class InputField : MonoBehaviour
-    {
-        public string text = "";
-    }
+    public class InputField : MonoBehaviour { }
 }
