@@ -103,7 +103,7 @@ public class Scene
         return go;
     }
 
-    // Built at the origin, so that the world position given is the local one
+    // Placed in the frame of its root, which is built at the origin
     static GameObject Child(GameObject parent, string name, float x = 0, float y = 0, float z = 0)
     {
         GameObject go = new GameObject(name);
