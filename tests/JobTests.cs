@@ -85,7 +85,10 @@ public class JobTests
         scene.Do("hold LeftShift", "look 0 -1000", "frames 2");
         Assert.True(light.isActivated && player.GetComponent<Animator>().GetBool("LampIdle"));
         Assert.Equal(70, player.spine.localEulerAngles.x, 2);
-        scene.Do("look 0 0", "seat 1", "frames 2");
+        scene.Do("look 0 0", "seat 1");
+        light.TurnOff();
+        player.spine.localEulerAngles = Vector3.zero;
+        scene.Do("frames 2");
         Assert.True(light.isActivated);
         Assert.Equal(70, player.spine.localEulerAngles.x, 2);
         scene.Do("seat 0", "release LeftShift", "frames 1");
@@ -158,10 +161,11 @@ public class JobTests
         Scene scene = Game.Start(join: false);
         scene.Do("frames 150");
         GameObject first = PowerSpawner.Instance.powersInventory[0];
-        Assert.True(first.GetComponent<BirdPower>() != null || first.GetComponent<GhostPower>() != null);
         scene.Do("frames 400");
         Assert.True(first == null);
         Assert.DoesNotContain(first, PowerSpawner.Instance.powersInventory);
+        Assert.Contains(PowerSpawner.Instance.powersInventory, go => go.GetComponent<GhostPower>() != null);
+        Assert.Contains(PowerSpawner.Instance.powersInventory, go => go.GetComponent<BirdPower>() != null);
     }
 
     [Fact]
