@@ -67,7 +67,8 @@ public class GameNetworkManager : NetworkManager
     // Update is called once per frame
     void Update()
     {
-        for (int i = 0; i < players.Count; i++)
+        players.RemoveAll(player => player == null);
+        for (int i = 0; i < players.Count && i < playersTransforms.Count; i++)
         {
             if (players[i] != null) 
                 playersTransforms[i] = players[i].transform;
@@ -83,7 +84,7 @@ public class GameNetworkManager : NetworkManager
         {
             if (players[i] != null)
             {
-                if (players[i].score == MAX_SCORE)
+                if (players[i].score == MAX_SCORE && !players[i].isWinner[0])
                 {
                     SetWinner(players[i]);
                     aPlayerWin = true;

@@ -124,7 +124,7 @@ public class PlayerController : NetworkBehaviour {
 	}
 
 	private void SetName(string name) {
-		CmdSetDisplayName(name);
+		displayNameText.text = name;
 	}
 
 	#endregion

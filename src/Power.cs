@@ -40,8 +40,9 @@ public abstract class Power : NetworkBehaviour
     }
 
     [Command(requiresAuthority = false)]
-    public virtual void CmdGrab(NetworkIdentity identity)
+    public virtual void CmdGrab(NetworkIdentity identity, NetworkConnectionToClient sender = null)
     {
+        if (isGrabbed || (sender != null && sender.identity != identity)) return;
         CheckOwner(identity);
         CltFollowCommander(identity);
         CltDisable();

@@ -35,6 +35,11 @@ public class PowerSpawner : NetworkBehaviour
     [Command(requiresAuthority = false)]
     private void RandomSpawnPower()
     {
+        if (!NetworkClient.active) { return; }
+
+        // objects can only be placed when client is ready
+        if (!NetworkClient.ready) { return; }
+
         Vector3 position = new Vector3(Random.Range(-20, 20), transform.position.y + 1.3f, Random.Range(-20, 20));
         int chance = Random.Range(0, 100);
         GameObject powerObject = null;
@@ -47,12 +52,6 @@ public class PowerSpawner : NetworkBehaviour
         {
             powerObject = Instantiate(birdPowerPrefab, position, Quaternion.identity);
         }
-
-
-        if (!NetworkClient.active) { return; }
-
-        // objects can only be placed when client is ready
-        if (!NetworkClient.ready) { return; }
 
         powersInventory.Add(powerObject);
 
@@ -75,7 +74,7 @@ public class PowerSpawner : NetworkBehaviour
 
         }
 
-        foreach (GameObject go in powersInventory)
+        foreach (GameObject go in new List<GameObject>(powersInventory))
         {
             Power power = go.GetComponent<Power>();
             power.UpdateLife();

@@ -16,8 +16,6 @@ public class UISound : MonoBehaviour
     public void PlayValidationSound()
     { 
         StartCoroutine(WaitIfSoundIsPlaying());
-        uiSound_Source.clip = validationSoundClip;
-        uiSound_Source.Play();
     }
 
     IEnumerator WaitIfSoundIsPlaying()
@@ -26,6 +24,8 @@ public class UISound : MonoBehaviour
         {
             yield return null;
         }
+        uiSound_Source.clip = validationSoundClip;
+        uiSound_Source.Play();
     }
 
     internal void PlayAlertSound()

@@ -18,7 +18,7 @@ public class UiInterestManagement : InterestManagement
             if (conn != null && conn.isAuthenticated && conn.identity != null)
             {
                 // If the UI is active and is for a specific client
-                if (identity.gameObject.activeSelf && identity.isClientOnly && identity.gameObject.layer == LayerMask.NameToLayer("UI" ))
+                if (identity.gameObject.activeSelf && identity.connectionToClient != null && identity.gameObject.layer == LayerMask.NameToLayer("UI" ))
                 {
                     // Normally RebuildObservers only deletes disconnected observers,
                     // So we need to forcefully disable to make it unseen

@@ -32,6 +32,8 @@ public class JobTests
         Assert.True(joined.isLocalPlayer);
         Assert.Same(joined.transform, host.GetOpponentTransform());
         Assert.Same(host.transform, joined.GetOpponentTransform());
+        NetworkManager.singleton.StartClient();
+        Assert.DoesNotContain("Exception", Game.Output(() => scene.Do("frames 2")));
     }
 
     [Fact]
@@ -153,12 +155,17 @@ public class JobTests
         scene.Do("frames 1");
         Assert.False(NetworkServer.active);
         Assert.Empty(scene.Players());
+        scene.Do("host", "frames 2", "join", "frames 2");
+        Assert.Same(scene.Player(1).transform, scene.Player(0).GetOpponentTransform());
     }
 
     [Fact]
     public void PowersSpawnJoinInventoryAndExpire()
     {
         Scene scene = Game.Start(join: false);
+        Power one = scene.Drop(scene.birdPower, Vector3.zero), other = scene.Drop(scene.birdPower, Vector3.zero);
+        while (one != null) scene.Do("frames 1");
+        Assert.True(other == null);
         scene.Do("frames 150");
         GameObject first = PowerSpawner.Instance.powersInventory[0];
         scene.Do("frames 400");
@@ -193,6 +200,9 @@ public class JobTests
         Assert.Equal(1, scene.huds[0].powerSlots[0].FillAmount);
         player.transform.position = new Vector3(3, 0, -5);
         Assert.Equal(3, power.transform.position.x, 3);
+        scene.Do("join", "frames 2");
+        power.CmdGrab(scene.Player(1).netIdentity);
+        Assert.Same(player.transform, power.transform.parent);
     }
 
     [Fact]
@@ -344,10 +354,13 @@ public class JobTests
         Assert.Equal(2, spawner.observers.Count);
         Assert.Equal(2, scene.Player(1).netIdentity.observers.Count);
 
-        GameObject ui = new GameObject("Client UI");
-        ui.layer = LayerMask.NameToLayer("UI");
-        ui.AddComponent<NetworkIdentity>().AssignClientAuthority(NetworkServer.connections[1]);
-        NetworkServer.Spawn(ui);
-        Assert.False(ui.activeSelf);
+        foreach (int owner in new[] { 1, 0 })
+        {
+            GameObject ui = new GameObject("Client UI");
+            ui.layer = LayerMask.NameToLayer("UI");
+            ui.AddComponent<NetworkIdentity>().AssignClientAuthority(NetworkServer.connections[owner]);
+            NetworkServer.Spawn(ui);
+            Assert.False(ui.activeSelf);
+        }
     }
 }
