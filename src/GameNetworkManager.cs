@@ -99,11 +99,11 @@ public class GameNetworkManager : NetworkManager
             {
                 if (players[i].isWinner[0] && NetworkServer.active)
                 {
-                    players[i].CmdShowPopup("You win!");
+                    players[i].SrvShowPopup("You win!");
                 }
                 if (!players[i].isWinner[0] && NetworkServer.active)
                 {
-                    players[i].CmdShowPopup("You lose!");
+                    players[i].SrvShowPopup("You lose!");
                 }
             }
             if (NetworkServer.active)

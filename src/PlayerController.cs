@@ -170,11 +170,11 @@ public class PlayerController : NetworkBehaviour {
 
 	[Command]
 	private void CmdSetFlashLightState(bool newState) {
-		SetFlashightState(newState);
+		SetFlashlightState(newState);
 	}
 
 	[Server]
-	public void SetFlashightState(bool newState) {
+	public void SetFlashlightState(bool newState) {
 		flashlightPressed = newState;
 	}
 
@@ -222,8 +222,8 @@ public class PlayerController : NetworkBehaviour {
 	public float lifeValueToPass = 1f;
 
 	[Command(requiresAuthority = false)]
-	private void CmdSetLifeValue(float damage) {
-		lifeValueToPass = damage;
+	private void CmdSetLifeValue(float newLifeValue) {
+		lifeValueToPass = newLifeValue;
 	}
 
 	/**
@@ -322,7 +322,7 @@ public class PlayerController : NetworkBehaviour {
 
 	// Prompt message player UI
 	[Server]
-	public void CmdShowPopup(string message) {
+	public void SrvShowPopup(string message) {
 		TargetShowPopup(message);
 	}
 
@@ -621,7 +621,7 @@ public class PlayerController : NetworkBehaviour {
 
 	// Sync the list of powers
 	[Command]
-	public void AssignAuhtorityAndAddToList(Power grabbedPower) {
+	public void AssignAuthorityAndAddToList(Power grabbedPower) {
 		if (isServer) {
 			grabbedPower.GetComponent<NetworkIdentity>().AssignClientAuthority(connectionToClient);
 		}
@@ -633,7 +633,7 @@ public class PlayerController : NetworkBehaviour {
 
 	// Sync the list of powers
 	[Command]
-	public void RemoveAuhtorityAndRemoveFromList(Power powerToRemove) {
+	public void RemoveAuthorityAndRemoveFromList(Power powerToRemove) {
 		powerToRemove.GetComponent<NetworkIdentity>().RemoveClientAuthority();
 		powerSyncList.Remove(powerToRemove);
 	}
@@ -817,7 +817,7 @@ public class PlayerController : NetworkBehaviour {
 			if (highlightedPower != null) {
 				highlightedPower.CmdThrow(this.netIdentity);
 				playerUI.OnThrowPower(highlightedPower);
-				RemoveAuhtorityAndRemoveFromList(highlightedPower);
+				RemoveAuthorityAndRemoveFromList(highlightedPower);
 			}
 		}
 	}
@@ -836,7 +836,7 @@ public class PlayerController : NetworkBehaviour {
 		if (!grabbedPower.isGrabbed && grabbedPower.gameObject.activeSelf && !powerSyncList.Contains(grabbedPower) && powerSyncList.Count < MAX_POWER_COUNT) {
 
 			grabbedPower.CmdGrab(this.netIdentity);
-			AssignAuhtorityAndAddToList(grabbedPower);
+			AssignAuthorityAndAddToList(grabbedPower);
 
 			playerUI.OnGrabPower(grabbedPower);
 			grabbedPower.transform.SetParent(gameObject.transform);
