@@ -114,18 +114,14 @@ public class MyPlayerUI : NetworkBehaviour
 
     Slot GetFreePowerSlot()
     {
-        Slot slot = null;
-
         for (int i = 0; i < powerSlots.Count; i++)
         {
-            Slot currentSlot = powerSlots[i];
-            if (currentSlot.FillAmount == 0)
+            if (powerSlots[i].FillAmount == 0)
             {
-                slot = currentSlot;
-                return slot;
+                return powerSlots[i];
             }
         }
-        return slot;
+        return null;
     }
 
     public void ChangeSelection()

@@ -328,9 +328,7 @@ public class PlayerController : NetworkBehaviour {
 
 	[TargetRpc]
 	public void TargetShowPopup(string message) {
-		bool isHost = false;
-		if (isServer) isHost = true;
-		playerUI.ShowPopUp(message, isHost);
+		playerUI.ShowPopUp(message, isServer);
 	}
 
 	// Pause The Game

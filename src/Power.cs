@@ -93,11 +93,9 @@ public abstract class Power : NetworkBehaviour
     [ClientRpc]
     public virtual void CltTEnableAt(Vector3 position)
     {
-        bool value = true;
-
-        GetComponent<MeshRenderer>().enabled = value;
+        GetComponent<MeshRenderer>().enabled = true;
         ParticleSystem.EmissionModule powerEffectEmission = powerEffect.GetComponent<ParticleSystem>().emission;
-        powerEffectEmission.enabled = value;
+        powerEffectEmission.enabled = true;
 
         gameObject.transform.position = position;
     }

@@ -8,7 +8,7 @@ public class UiInterestManagement : InterestManagement
     // OnCheckObserver is an optimization that avoid too expensive rebuilds
     public override bool OnCheckObserver(NetworkIdentity identity, NetworkConnection newObserver)
     {
-        return (newObserver.identity).gameObject.activeSelf;
+        return newObserver.identity.gameObject.activeSelf;
     }
 
     public override void OnRebuildObservers(NetworkIdentity identity, HashSet<NetworkConnection> newObservers, bool initialize)
